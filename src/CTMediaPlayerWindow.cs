@@ -188,7 +188,7 @@ namespace Meltazo
         /// <summary>
         /// Paused still counts as active, so only a stop or completion clears the flag.
         /// </summary>
-        private void OnCTMediaPlayerEvent(CTMediaPlayerEventType eventType, uint uEventData)
+        private void OnCTMediaPlayerEvent(MalCTMediaPlayerEventType eventType, uint uEventData)
         {
             // Just to keep track of when they start or stop
             switch (eventType)
