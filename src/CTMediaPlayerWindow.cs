@@ -171,6 +171,8 @@ namespace Meltazo
 
         public void SetPlayerSize(double AWidth, double AHeight)
         {
+            Width = AWidth;
+            Height = AHeight;
         }
 
         public bool RegisterCTMediaPlayerCallback(MalCTMediaPlayerEventDelegate ACallbackHandle)
