@@ -22,6 +22,9 @@ namespace Meltazo
     /// </summary>
     public delegate void MalCTMediaPlayerEventDelegate(MalCTMediaPlayerEventType eventType, uint uEventData);
 
+    /// <summary>
+    /// Stand-in player bound to a window handle; see the top of this file.
+    /// </summary>
     public class CTMediaPlayer
     {
         private IntPtr HostWindow = IntPtr.Zero;
@@ -91,11 +94,17 @@ namespace Meltazo
                 Report(MalCTMediaPlayerEventType.PlaybackStarted);
         }
 
+        /// <summary>
+        /// Reports PlaybackPaused.
+        /// </summary>
         public void Pause()
         {
             Report(MalCTMediaPlayerEventType.PlaybackPaused);
         }
 
+        /// <summary>
+        /// Reports PlaybackStopped.
+        /// </summary>
         public void Stop()
         {
             Report(MalCTMediaPlayerEventType.PlaybackStopped);
@@ -110,6 +119,9 @@ namespace Meltazo
             HostWindow = IntPtr.Zero;
         }
 
+        /// <summary>
+        /// Sends an event with data 0 to the registered callback, if there is one.
+        /// </summary>
         private void Report(MalCTMediaPlayerEventType AEventType)
         {
             if (Callback != null)
