@@ -114,6 +114,7 @@ namespace Meltazo
                 // needed.
                 CTMPlayer.ShutDown();
                 CTMPlayer = null;
+                HasInitialized = false;
             }
         }
 
@@ -229,6 +230,7 @@ namespace Meltazo
         {
             if (HasInitialized)
             {
+                MediaFilename = AFilename;
                 return (System.IO.File.Exists(AFilename) && CTMPlayer.OpenURL(AFilename));
             }
             else
@@ -239,13 +241,16 @@ namespace Meltazo
         }
 
         /// <summary>
-        /// Play calls into the player without checking initialisation; showing the window first
-        /// triggers Loaded and so initialisation on the first call.
+        /// Showing the window first triggers Loaded and so initialisation on the first call; if the
+        /// player could not be initialised, nothing is played.
         /// </summary>
         public void Play()
         {
             if (!HasInitialized || !ManualShow)
                 Show();
+
+            if (!HasInitialized)
+                return;
 
             SetWindowSizeToZero(true);
             CTMPlayer.Play();

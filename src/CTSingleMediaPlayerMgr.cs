@@ -47,8 +47,9 @@ namespace Meltazo
 
         public static void StopAllCTMediaPlayers()
         {
-            // Stop is sent only while the window is visible, since Stop hides it.
-            if(CTMediaPlayerWin != null && CTMediaPlayerWin.Visibility == Visibility.Visible)
+            // Stop is sent while the window is visible or playback is active, since Stop both hides
+            // the window and ends playback.
+            if(CTMediaPlayerWin != null && (CTMediaPlayerWin.Visibility == Visibility.Visible || CTMediaPlayerWin.IsPlayerActive))
                 CTMediaPlayerWin.Stop();
         }
 
